@@ -144,7 +144,7 @@ public class UIManagerScript : MonoBehaviour
 
         foreach (var level in this.levels)
         {
-            var buttons = level.GetComponentsInChildren<Button>();
+            var buttons = level.GetComponentsInChildren<UnityEngine.UI.Button>();
 
             foreach (var button in buttons)
             {
