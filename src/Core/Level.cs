@@ -35,14 +35,16 @@ namespace Core
 
             for (var row = 0; row < height; row++)
             {
+                var y = height - 1 - row;
+
                 for (var x = 0; x < cells[row].Length; x++)
                 {
                     var cell = cells[row][x];
                     var letter = cell.Length > 1 ? cell[1] : ' ';
 
-                    tiles[x, height - 1 - row] = new Tile
+                    tiles[x, y] = new Tile
                     {
-                        Location = new Vector2(x, height - 1 - row),
+                        Location = new Vector2(x, y),
                         Directions = (Direction)Convert.ToInt32(cell.Substring(0, 1), 16),
                         Flag = letter == 'X' ? TileFlag.OBSTACLE : TileFlag.UNSET,
                         Type = (TileType)("SFcC".IndexOf(letter) + 1)
