@@ -21,6 +21,8 @@ public class JobTests
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", this.dataPath);
         Program.UseMenuMain = false;
+        Screen.width = 1920;
+        Screen.height = 1080;
         Program.Start();
         Run("frames 2");
     }
@@ -125,7 +127,10 @@ public class JobTests
         Assert.Equal(GameMode.SINGLE, this.game.Mode);
 
         Program.Start();
-        Run("frames 2", "click endlessModeButton", "click 1", "frames 2");
+        Run("frames 2", "click endlessModeButton", "touch 0 Began 500 500", "frames 1", "touch 0 Moved 500 520", "frames 1");
+        Assert.True(GameObject.Find("Levels1").GetComponent<Animator>().parameters["Levels2"]);
+
+        Run("click 1", "frames 2");
         Assert.Equal(GameMode.DOUBLE, this.game.Mode);
     }
 
@@ -260,6 +265,8 @@ public class JobTests
         Run("frames 2", "press Exit", "frames 1");
         Assert.False(Engine.Running);
 
+        Screen.width = 3840;
+        Screen.height = 2160;
         Program.Start();
         Run("frames 2", "press Normal Mode 0", "frames 1", "press Select Level", "frames 2");
         Assert.Equal(new[] { "1" }, Engine.Buttons);

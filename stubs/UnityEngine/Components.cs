@@ -197,8 +197,14 @@ namespace UnityEngine
             Label(position, text);
         }
 
+        // A button whose corner the matrix puts off the screen is neither shown nor pressed.
         public static bool Button(Rect position, string text)
         {
+            if (position.x * matrix.scale.x >= Screen.width || position.y * matrix.scale.y >= Screen.height)
+            {
+                return false;
+            }
+
             Engine.Buttons.Add(text);
 
             if (text != Engine.Pressed)

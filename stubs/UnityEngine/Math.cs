@@ -77,11 +77,14 @@ namespace UnityEngine
         public static readonly Quaternion identity = new Quaternion();
     }
 
+    // Holds the scale alone: the scripts' GUI matrices only scale.
     public struct Matrix4x4
     {
+        internal Vector3 scale;
+
         public static Matrix4x4 TRS(Vector3 position, Quaternion rotation, Vector3 scale)
         {
-            return new Matrix4x4();
+            return new Matrix4x4 { scale = scale };
         }
     }
 

@@ -383,6 +383,8 @@ public class UIManagerScript : MonoBehaviour
         logoShown = false;
         normalShown = true;
         Shown();
+
+        pageLock = 0;
     }
 
     public void endlessModeButtonFunction(){
@@ -390,6 +392,8 @@ public class UIManagerScript : MonoBehaviour
         logoShown = false;
         normalShown = true;
         Shown();
+
+        pageLock = 0;
 
         this.gameMode.tag = "Endless";
     }

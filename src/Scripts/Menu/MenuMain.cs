@@ -107,16 +107,16 @@ public class MenuMain : MonoBehaviour
 						break;
 				
 				case "Normal Mode":
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 								mainMenuName ="Select Level";
 						}
 						
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 						}
 						
-						if (GUI.Button (new Rect ( Screen.width * 0.8f, Screen.height * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( sWidth * 0.8f, sHeight * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 								mainMenuName = "Main";
 						}
@@ -124,42 +124,42 @@ public class MenuMain : MonoBehaviour
 						break;
 		
 				case "Dark Mode":
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 						}
 						
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 						}
 						
-						if (GUI.Button (new Rect ( Screen.width * 0.8f, Screen.height * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( sWidth * 0.8f, sHeight * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 								mainMenuName = "Main";
 						}
 						break;
 				
 				case "Endless Mode":
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.5f, 194, 61 ), new GUIContent("Select Level","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 						}
 						
-						if (GUI.Button (new Rect ( (Screen.width / 2) - 97, Screen.height * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( (sWidth / 2) - 97, sHeight * 0.7f, 194, 61 ), new GUIContent("Blabla","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 						}
 						
-						if (GUI.Button (new Rect ( Screen.width * 0.8f, Screen.height * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( sWidth * 0.8f, sHeight * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
 								this.audio.PlayOneShot(this.buttonSound);
 								mainMenuName = "Main";
 						}
 						break;
 
 				case "Credit":
-						GUI.BeginGroup(new Rect(Screen.width/2 - 281, Screen.height * 0.4f + 50, 562, 462 ));
+						GUI.BeginGroup(new Rect(sWidth/2 - 281, sHeight * 0.4f + 50, 562, 462 ));
 						GUI.DrawTexture(new Rect(0,0,562,400), creditTexture);
 						GUI.Label (new Rect(0,0,562,400), creditText, style2);
 						GUI.EndGroup();
 
-						if (GUI.Button (new Rect ( Screen.width * 0.8f, Screen.height * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
+						if (GUI.Button (new Rect ( sWidth * 0.8f, sHeight * 0.9f, 194, 61 ), new GUIContent("Back","playHoverSound"), style)) {
 							this.audio.PlayOneShot(this.buttonSound);
 							mainMenuName = "Main";
 						}
@@ -175,7 +175,7 @@ public class MenuMain : MonoBehaviour
 
 						for (int i = 0; i < levels.Count; i++)
 						{
-							if ((OFFSET * 2) + (SIZE * X) + (OFFSET * X) >= Screen.width)
+							if ((OFFSET * 2) + (SIZE * X) + (OFFSET * X) >= sWidth)
 							{
 								Y++;
 								X = 0;
