@@ -56,14 +56,14 @@ public class GameManager : MonoBehaviour
         ArrangeGameObjects();
 
         GameMode mode = GameMode.SINGLE;
-        GameObject modeNameobj = GameObject.Find("GameMode");
+        GameObject gameModeObject = GameObject.Find("GameMode");
 
-        if (modeNameobj.tag != "Single")
+        if (gameModeObject.tag != "Single")
         {
             mode = GameMode.DOUBLE;
         }
 
-        Destroy(modeNameobj);
+        Destroy(gameModeObject);
 
         game.SetPlayerMovementSpeed(0.05f);
         game.Start(mode);
@@ -134,15 +134,13 @@ public class GameManager : MonoBehaviour
 
     private void Reset()
     {
-        GameObject tile;
         int maxi = tiles.GetLength(0);
         int maxj = tiles.GetLength(1);
 
         for (int i = 0; i < maxi; i++)
             for (int j = 0; j < maxj; j++)
             {
-                tile = tiles[i, j];
-                Destroy(tile);
+                Destroy(tiles[i, j]);
             }
 
         tiles = new GameObject[0, 0];
@@ -222,7 +220,7 @@ public class GameManager : MonoBehaviour
                 Tile tile = game.GetTile(i, j);
                 GameObject tileObject = tiles[i, j];
 
-                Direction directions = (Direction)tile.Directions;
+                Direction directions = tile.Directions;
 
                 int rotation = GetRotation(directions);
                 Sprite sprite = GetSprite(directions, tile.Flag);
@@ -335,7 +333,7 @@ public class GameManager : MonoBehaviour
     //  Bsp.: L-Stueck untwegs
     private Sprite GetSprite(Direction directions, TileFlag flag)
     {
-        int current = (int)directions.Count();
+        int current = directions.Count();
         if (current == 2 && !directions.Opposites())
             current = 5;
 
@@ -359,9 +357,7 @@ public class GameManager : MonoBehaviour
                 break;
         }
 
-        Sprite chosenSprite = sprites[current];
-
-        return chosenSprite;
+        return sprites[current];
     }
 
     private void CollectedTreasure(Vector2 location, TreasureType type)
@@ -376,7 +372,7 @@ public class GameManager : MonoBehaviour
         Vector2 location = tile.Location;
 
         SpriteRenderer spriteRenderer = tiles[location.X, location.Y].GetComponent<SpriteRenderer>();
-        spriteRenderer.sprite = GetSprite((Direction)tile.Directions, tile.Flag);
+        spriteRenderer.sprite = GetSprite(tile.Directions, tile.Flag);
     }
 
     public static void TogglePause()
