@@ -29,11 +29,9 @@ public class Initializer : MonoBehaviour
 
         saveGamePath = Application.persistentDataPath + "/settings.bin";
 
-        var tmpLevel = Resources.Load<TextAsset>(levelOverviewPath);
-        var levelOverview = tmpLevel.text;
+        var levelOverview = Resources.Load<TextAsset>(levelOverviewPath).text;
 
-        var tmpUpgrade = Resources.Load<TextAsset>(upgradeOverviewPath);
-        var upgradeOverview = tmpUpgrade.text;
+        var upgradeOverview = Resources.Load<TextAsset>(upgradeOverviewPath).text;
 
         this.Debugging = Instantiate(this.Debugging) as GameObject;
         this.Debugging.name = "debugging";

@@ -19,7 +19,7 @@ public class TouchLogicV2 : MonoBehaviour {
 				currTouch = touch.fingerId; //set currTouch
 
 				//no touchWatch found yet, check if say the OBJECT has a guiTexture attached AND touch is on the guiTexture
-				if (guiTexture != null && guiTexture.HitTest((Vector3)touch.position)) {
+				if (guiTexture != null && guiTexture.HitTest(touch.position)) {
 					
 					//if in a new touch, watch it for updates until ended
 					if(touch.phase == TouchPhase.Began) {
