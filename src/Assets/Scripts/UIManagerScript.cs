@@ -142,9 +142,9 @@ public class UIManagerScript : MonoBehaviour
         var levels = new List<Level>(this.game.GetAllLevels());
         var index = 0;
 
-        foreach (var level in this.levels)
+        foreach (var page in this.levels)
         {
-            var buttons = level.GetComponentsInChildren<UnityEngine.UI.Button>();
+            var buttons = page.GetComponentsInChildren<UnityEngine.UI.Button>();
 
             foreach (var button in buttons)
             {
