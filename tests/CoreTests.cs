@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The rules the jobs rest on, on a small level of the tests' own, top row first:
+// The rules the game rests on, on a small level of the tests' own, top row first:
 //   aS  3X  b   9     start open right and down; an obstacle; two tiles open down
 //   6   3c  3   5F    a coin; a tile closed upward; the finish open left and up
 public class CoreTests

@@ -5,8 +5,8 @@ using Core;
 using UnityEngine;
 using Xunit;
 
-// One test a job, through the scripts as the example joins them, driven by the example's own commands.
-public class JobTests
+// One test for each thing the game offers, through the scripts as the example joins them, driven by the example's own commands.
+public class SessionTests
 {
     #region fields
 
@@ -17,7 +17,7 @@ public class JobTests
 
     #region methods
 
-    public JobTests()
+    public SessionTests()
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", this.dataPath);
         Program.UseMenuMain = false;
