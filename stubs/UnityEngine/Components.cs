@@ -169,7 +169,7 @@ namespace UnityEngine
     {
         #region fields
 
-        public static Matrix4x4 matrix = Matrix4x4.TRS(new Vector3(), Quaternion.identity, new Vector3(1, 1, 1));
+        public static Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, 1));
 
         #endregion fields
 
